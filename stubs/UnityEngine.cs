@@ -72,6 +72,12 @@ namespace UnityEngine
         {
             activeSelf = value;
         }
+
+        // The components of type T on active objects: the only ones the engine runs, hits or finds.
+        internal static IEnumerable<T> Active<T>()
+        {
+            return all.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<T>());
+        }
     }
 
     /// <summary>
@@ -96,8 +102,7 @@ namespace UnityEngine
         /// </summary>
         public static void Frame()
         {
-            List<MonoBehaviour> behaviours = GameObject.all.Where(o => o.activeSelf)
-                .SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+            List<MonoBehaviour> behaviours = GameObject.Active<MonoBehaviour>().ToList();
             foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started))
             {
                 behaviour.started = true;
@@ -107,8 +112,7 @@ namespace UnityEngine
             {
                 Call(behaviour, "Update");
             }
-            foreach (Animation animation in GameObject.all.Where(o => o.activeSelf)
-                .SelectMany(o => o.components.OfType<Animation>()))
+            foreach (Animation animation in GameObject.Active<Animation>())
             {
                 animation.played++;
             }
@@ -362,8 +366,7 @@ namespace UnityEngine
         {
             get
             {
-                return GameObject.all.Where(o => o.activeSelf).Select(o => o.GetComponent<Camera>())
-                    .FirstOrDefault(c => c != null);
+                return GameObject.Active<Camera>().FirstOrDefault();
             }
         }
 
@@ -391,8 +394,8 @@ namespace UnityEngine
     {
         public static Collider2D OverlapPoint(Vector2 point)
         {
-            return GameObject.all.Where(o => o.activeSelf).Select(o => o.GetComponent<Collider2D>())
-                .FirstOrDefault(c => c != null && Math.Abs(point.x - c.position.x) <= c.size.x / 2
+            return GameObject.Active<Collider2D>()
+                .FirstOrDefault(c => Math.Abs(point.x - c.position.x) <= c.size.x / 2
                     && Math.Abs(point.y - c.position.y) <= c.size.y / 2);
         }
     }
