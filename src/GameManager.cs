@@ -189,7 +189,7 @@ public class GameManager : MonoBehaviour
             idee -= 1;
             fallimento += 30;
         }
-        else if (int.Parse(input) == risultato) //se e'uguale
+        else if (int.TryParse(input, out int risposta) && risposta == risultato) //se e'uguale
         {
             traccia_audio.PlayOneShot(suoni[0]);
             //aggiungo una teoria

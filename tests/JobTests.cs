@@ -250,6 +250,7 @@ public class JobTests : IDisposable
     [Theory]
     [InlineData("")]
     [InlineData("-1000")]
+    [InlineData("1a")]
     public void AWrongOrEmptyAnswerCostsAnIdea(string answer)
     {
         Play(idee: 5);
