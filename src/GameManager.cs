@@ -125,12 +125,10 @@ public class GameManager : MonoBehaviour
                 risultato = numeri[0] - numeri[1] + numeri[2] * (numeri[3] + numeri[4] + numeri[5]);
                 break;
             case 2:
-                // The literal 11 * 2 is computed before concatenation, so the board shows "22/2".
                 testolavagna.GetComponent<TextMeshProUGUI>().text = numeri[0].ToString() + "*"
-                + numeri[1].ToString() + "-(" + 11 * 2 + "/" + 2.ToString() + "+"
+                + numeri[1].ToString() + "-(22/2+"
                 + numeri[2].ToString() + ")=";
-                // 22/2 is folded into the constant 11.
-                risultato = numeri[0] * numeri[1] - (11 + numeri[2]);
+                risultato = numeri[0] * numeri[1] - (22 / 2 + numeri[2]);
                 break;
             case 3:
                 testolavagna.GetComponent<TextMeshProUGUI>().text = numeri[0].ToString() + "+"
