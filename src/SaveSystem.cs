@@ -23,9 +23,7 @@ public static class SaveSystem
             {
                 // JsonUtility throws ArgumentException on malformed JSON; other IO errors are not
                 // caught here.
-                PlayerData data = JsonUtility.FromJson<PlayerData>(File.ReadAllText(path));
-
-                return data;
+                return JsonUtility.FromJson<PlayerData>(File.ReadAllText(path));
             }
             catch (System.ArgumentException)
             {
